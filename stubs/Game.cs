@@ -122,6 +122,7 @@ namespace Verse
     }
 
     public class WindowStack : List<Dialog_NodeTree> { }
+
     public class CameraDriver
     {
         public IntVec3 Position;
