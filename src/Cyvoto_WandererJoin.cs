@@ -31,10 +31,9 @@ namespace Cyvoto
 
             Faction faction;
             faction = Find.FactionManager.FirstFactionOfDef(FactionDefOf.Spacer);
-            // The pawn is generated already in the player faction so the popup text and relation
-            // info read as for a colonist; RelationWithColonistWeight raises the chance of a
-            // family tie to an existing colonist.
-            var request = new PawnGenerationRequest(villager, Faction.OfPlayer, PawnGenerationContext.NonPlayer, -1, false, false, false, false, true, false, RelationWithColonistWeight, false, true, true, false, false, null, null, null, null, null, null);
+            // The pawn joins the player faction only on accept; RelationWithColonistWeight raises
+            // the chance of a family tie to an existing colonist.
+            var request = new PawnGenerationRequest(villager, faction, PawnGenerationContext.NonPlayer, -1, false, false, false, false, true, false, RelationWithColonistWeight, false, true, true, false, false, null, null, null, null, null, null);
             WandererJoin = PawnGenerator.GeneratePawn(request);
             string text2 = CreateRefugeeText(WandererJoin);
             DiaNode diaNode = new DiaNode(text2);

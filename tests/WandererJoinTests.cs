@@ -73,6 +73,7 @@ public class WandererJoinTests
         Dialog.options[1].action();
         Assert.Contains(pawn, Find.WorldPawns);
         Assert.Null(pawn.Map);
+        Assert.NotSame(Faction.OfPlayer, pawn.Faction);
     }
 
     [Fact]
