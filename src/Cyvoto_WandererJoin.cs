@@ -17,12 +17,12 @@ namespace Cyvoto
 
         public override bool TryExecute(IncidentParms parms)
         {
-            Pawn WandererJoin;
-            IntVec3 intVec;
+            Pawn pawn;
+            IntVec3 edgeCell;
             Map map = (Map)parms.target;
             // Fails the incident when no edge cell can reach the colony, so no dialog appears and
             // no pawn is generated.
-            if (!CellFinder.TryFindRandomEdgeCellWith(c => map.reachability.CanReachColony(c), map, CellFinder.EdgeRoadChance_Neutral, out intVec))
+            if (!CellFinder.TryFindRandomEdgeCellWith(c => map.reachability.CanReachColony(c), map, CellFinder.EdgeRoadChance_Neutral, out edgeCell))
                 return false;
             PawnKindDef villager = new List<PawnKindDef>()
             {
@@ -34,36 +34,36 @@ namespace Cyvoto
             // The pawn joins the player faction only on accept; RelationWithColonistWeight raises
             // the chance of a family tie to an existing colonist.
             var request = new PawnGenerationRequest(villager, faction, PawnGenerationContext.NonPlayer, -1, false, false, false, false, true, false, RelationWithColonistWeight, false, true, true, false, false, null, null, null, null, null, null);
-            WandererJoin = PawnGenerator.GeneratePawn(request);
-            string text2 = CreateRefugeeText(WandererJoin);
+            pawn = PawnGenerator.GeneratePawn(request);
+            string text2 = CreateWandererText(pawn);
             DiaNode diaNode = new DiaNode(text2);
-            DiaOption diaOption = new DiaOption("Cyvoto_WandererJoin_Accept".Translate());
+            DiaOption acceptOption = new DiaOption("Cyvoto_WandererJoin_Accept".Translate());
             // Spawning happens only on accept, so the pawn never appears on the map while the
             // dialog is open.
-            diaOption.action = delegate ()
+            acceptOption.action = delegate ()
             {
                 // Spawn comes before SetFaction so the faction change applies to a pawn that is
                 // already on the map at the chosen edge cell.
-                GenSpawn.Spawn(WandererJoin, intVec, map);
-                WandererJoin.SetFaction(Faction.OfPlayer, null);
-                Find.CameraDriver.JumpToVisibleMapLoc(intVec);
+                GenSpawn.Spawn(pawn, edgeCell, map);
+                pawn.SetFaction(Faction.OfPlayer, null);
+                Find.CameraDriver.JumpToVisibleMapLoc(edgeCell);
             };
-            diaOption.resolveTree = true;
-            diaNode.options.Add(diaOption);
-            DiaOption diaOption2 = new DiaOption("Cyvoto_WandererJoin_Reject".Translate());
-            diaOption2.action = delegate ()
+            acceptOption.resolveTree = true;
+            diaNode.options.Add(acceptOption);
+            DiaOption rejectOption = new DiaOption("Cyvoto_WandererJoin_Reject".Translate());
+            rejectOption.action = delegate ()
             {
                 // On reject the pawn is handed to the world pawn pool, which decides whether to
                 // keep or discard it, instead of being left unreferenced.
-                Find.WorldPawns.PassToWorld(WandererJoin, PawnDiscardDecideMode.Decide);
+                Find.WorldPawns.PassToWorld(pawn, PawnDiscardDecideMode.Decide);
             };
-            diaOption2.resolveTree = true;
-            diaNode.options.Add(diaOption2);
+            rejectOption.resolveTree = true;
+            diaNode.options.Add(rejectOption);
             Find.WindowStack.Add(new Dialog_NodeTree(diaNode, true, true, null));
             return true;
         }
 
-        private string CreateRefugeeText(Pawn pawn)
+        private string CreateWandererText(Pawn pawn)
         {
             // AdjustedFor resolves gendered pronoun tokens in the translated text for this pawn.
             StringBuilder stringBuilder = new StringBuilder(GenText.AdjustedFor("Cyvoto_WandererJoin".Translate(pawn.Name.ToStringFull, pawn.story.Title.ToLower(), pawn.ageTracker.AgeBiologicalYears, pawn.story.bodyType, pawn.story.crownType, pawn.story.hairDef.label), pawn));
@@ -100,7 +100,7 @@ namespace Cyvoto
             }
             else
             {
-                int num = 0;
+                int count = 0;
                 bool first = true;
                 // Checks each flag separately because a pawn can have several disabled work tags
                 // combined in one value.
@@ -109,10 +109,10 @@ namespace Cyvoto
                     WorkTags workTags = (WorkTags)obj;
                     if (workTags != WorkTags.None && (disabledWorkTags & workTags) == workTags)
                     {
-                        // num and first both become nonzero after the first match; the first label
+                        // count and first both change after the first match; the first label
                         // keeps its capital, later ones are lowercased after a comma, e.g.
                         // "Violent, cleaning".
-                        if (num > 0)
+                        if (count > 0)
                         {
                             sb.Append(", ");
                         }
@@ -124,7 +124,7 @@ namespace Cyvoto
                         {
                             sb.Append(workTags.LabelTranslated());
                         }
-                        num++;
+                        count++;
                         first = false;
                     }
                 }
@@ -151,19 +151,19 @@ namespace Cyvoto
             }
             else
             {
-                int num = 0;
-                foreach (SkillRecord item in skills)
+                int count = 0;
+                foreach (SkillRecord skill in skills)
                 {
                     // Skills without passion are skipped, so a pawn with skills but no passions
                     // prints only the title and an empty line, not "(none)".
-                    if (item.passion > Passion.None)
+                    if (skill.passion > Passion.None)
                     {
-                        if (num > 0)
+                        if (count > 0)
                         {
                             sb.Append(", ");
                         }
-                        sb.Append(item.def.skillLabel + (item.passion == Passion.Major ? "(" + "Cyvoto_PassionMajor".Translate() + ")" : "(" + "Cyvoto_PassionMinor".Translate() + ")"));
-                        num++;
+                        sb.Append(skill.def.skillLabel + (skill.passion == Passion.Major ? "(" + "Cyvoto_PassionMajor".Translate() + ")" : "(" + "Cyvoto_PassionMinor".Translate() + ")"));
+                        count++;
                     }
                 }
             }
