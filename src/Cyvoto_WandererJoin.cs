@@ -17,7 +17,6 @@ namespace Cyvoto
 
         public override bool TryExecute(IncidentParms parms)
         {
-            Pawn pawn;
             IntVec3 edgeCell;
             Map map = (Map)parms.target;
             // Fails the incident when no edge cell can reach the colony, so no dialog appears and
@@ -27,16 +26,14 @@ namespace Cyvoto
             PawnKindDef villager = new List<PawnKindDef>()
             {
                 PawnKindDefOf.Villager
-            }.RandomElement<PawnKindDef>();
+            }.RandomElement();
 
-            Faction faction;
-            faction = Find.FactionManager.FirstFactionOfDef(FactionDefOf.Spacer);
+            Faction faction = Find.FactionManager.FirstFactionOfDef(FactionDefOf.Spacer);
             // The pawn joins the player faction only on accept; RelationWithColonistWeight raises
             // the chance of a family tie to an existing colonist.
             var request = new PawnGenerationRequest(villager, faction, PawnGenerationContext.NonPlayer, -1, false, false, false, false, true, false, RelationWithColonistWeight, false, true, true, false, false, null, null, null, null, null, null);
-            pawn = PawnGenerator.GeneratePawn(request);
-            string text2 = CreateWandererText(pawn);
-            DiaNode diaNode = new DiaNode(text2);
+            Pawn pawn = PawnGenerator.GeneratePawn(request);
+            DiaNode diaNode = new DiaNode(CreateWandererText(pawn));
             DiaOption acceptOption = new DiaOption("Cyvoto_WandererJoin_Accept".Translate());
             // Spawning happens only on accept, so the pawn never appears on the map while the
             // dialog is open.
@@ -104,9 +101,8 @@ namespace Cyvoto
                 bool first = true;
                 // Checks each flag separately because a pawn can have several disabled work tags
                 // combined in one value.
-                foreach (object obj in Enum.GetValues(typeof(WorkTags)))
+                foreach (WorkTags workTags in Enum.GetValues(typeof(WorkTags)))
                 {
-                    WorkTags workTags = (WorkTags)obj;
                     if (workTags != WorkTags.None && (disabledWorkTags & workTags) == workTags)
                     {
                         // count and first both change after the first match; the first label
@@ -172,7 +168,7 @@ namespace Cyvoto
         private string CreateTitle(string title)
         {
             // Rich-text header, 18 points in bold.
-            return "<b><size=" + (17 + 1) + ">" + title + "</size></b>";
+            return "<b><size=18>" + title + "</size></b>";
         }
     }
 }
